@@ -115,7 +115,7 @@ namespace PatchToolLibrary
             {
                 foreach (string Path in folder)
                 {
-                    string[] PaTHS = Path.Split('\\');
+                    string[] PaTHS = Path.Split('\\', '/');
 
                     if (PaTHS[PaTHS.Length - 1] != ".svn")
                     {
@@ -156,7 +156,7 @@ namespace PatchToolLibrary
             {
                 foreach (string Path in folder)
                 {
-                    string[] PaTHS = Path.Split('\\');
+                    string[] PaTHS = Path.Split('\\', '/');
 
                     if(PaTHS[PaTHS.Length - 1] != ".svn")
                     {

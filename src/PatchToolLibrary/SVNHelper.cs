@@ -259,7 +259,7 @@ namespace PatchToolLibrary
                         FileInfo clinetFile = new FileInfo(Clinet_AchievPaths[clinetIndex]);
                         // Files under Client\Content\Paks are copied only when their chunk is in
                         // the update set; every other file is always copied.
-                        if (Clinet_AchievPaths[clinetIndex].IndexOf(@"Client\Content\Paks") != -1)
+                        if (Clinet_AchievPaths[clinetIndex].Replace('/', '\\').IndexOf(@"Client\Content\Paks") != -1)
                         {
                             string[] Splited = clinetFile.Name.Split('-');
                             if (Splited.Length > 1)
