@@ -86,6 +86,16 @@ namespace PatchToolLibrary
         public const string DEVELOPINI_CDN = "CDNURL";
 
         /// <summary>
+        /// 런쳐 로그 전송 주소
+        /// </summary>
+        public const string LOGURL = "https://launcher.example/launcher/log";
+
+        /// <summary>
+        /// 런쳐 develpe 로그 전송 주소
+        /// </summary>
+        public const string DEVELOPINI_LOGURL = "LOGURL";
+
+        /// <summary>
         /// 런쳐 develpe local version
         /// </summary>
         public const string DEVELOPINI_LOCAL_LAUNCHER_VERSION = "LOCAL_LAUNCHER_VERSION";
