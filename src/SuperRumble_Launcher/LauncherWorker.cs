@@ -211,8 +211,10 @@ namespace SuperRumble_Launcher
             TextReadWrite.WritePrivateProfileFromString(DEFINE.PATCH_MGR_SECTION, DEFINE.OLD_LAUNCHER_PATH, OldPath, ConfigPath());
             TextReadWrite.WritePrivateProfileFromInt(DEFINE.PATCH_MGR_SECTION, DEFINE.LAUNCERVERSION, m_ServerLauncherVersion, m_InstallDir + @"\" + DEFINE.LAUNCHER_VERSION_FILE);
 
-            Process.Start(ExePath, ArgumentLine(string.Empty));
+            // The form closes first, so this launcher is gone by the time the new one looks for
+            // a running launcher.
             Application.Exit();
+            Process.Start(ExePath, ArgumentLine(string.Empty));
         }
 
         /// <summary>
