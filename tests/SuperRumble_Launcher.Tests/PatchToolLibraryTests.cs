@@ -1,0 +1,75 @@
+using System;
+using System.IO;
+using System.Linq;
+using PatchToolLibrary;
+using Xunit;
+
+namespace SuperRumble_Launcher.Tests
+{
+    /// <summary>
+    /// The library's folder rules on this machine's paths, which Mono gives with '/'.
+    /// </summary>
+    public class PatchToolLibraryTests : IDisposable
+    {
+        private readonly string m_Root = Path.Combine(Path.GetTempPath(), "library-" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
+        {
+            Directory.Delete(m_Root, true);
+        }
+
+        private void Write(string RelativePath, string Text)
+        {
+            string FilePath = Path.Combine(m_Root, RelativePath);
+            Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+            File.WriteAllText(FilePath, Text);
+        }
+
+        private string Read(string RelativePath)
+        {
+            string FilePath = Path.Combine(m_Root, RelativePath);
+            return File.Exists(FilePath) ? File.ReadAllText(FilePath) : null;
+        }
+
+        [Fact]
+        public void UpdateSVN_Chuncks_CopiesOtherFilesAndOnlyThePaksOfSelectedChunks()
+        {
+            const string Paks = "Client/Content/Paks/";
+            Write("Achieve/Client/Binaries/Game.bin", "game");
+            Write("Achieve/.svn/entries", "svn");
+            Write("Achieve/" + Paks + "pakchunk1-Windows.pak", "one");
+            Write("Achieve/" + Paks + "pakchunk2-Windows.pak", "two");
+            Write("Achieve/" + Paks + "pakchunk3-Windows.pak", "three");
+            Write("Target/" + Paks + "pakchunk1-Windows.pak", "ONE");
+            Write("Target/" + Paks + "pakchunk2-Windows.pak", "TWO");
+            Write("Target/" + Paks + "pakchunk9-Windows.pak", "nine");
+            Write("Chunks/AllChunksInfo.csv", "1,/Game/Game/Maps/Level1,x\n2,/Game/Game/Maps/Level2,x\n");
+            Write("Local/BeforeAllChunksInfo.csv", "1,/Game/Game/Maps/Level1,x\n");
+            Write("Local/diffs.txt", "M       svn://repo/trunk/Game/Maps/Level1.uasset\n");
+
+            SVNHelper.Initalize(Path.Combine(m_Root, "Chunks"), Path.Combine(m_Root, "Achieve"), Path.Combine(m_Root, "Target"), Path.Combine(m_Root, "Local"));
+            SVNHelper.UpdateSVN_Chuncks("svn://repo/trunk", 7);
+
+            Assert.Equal("game", Read("Target/Client/Binaries/Game.bin"));
+            Assert.Equal("one", Read("Target/" + Paks + "pakchunk1-Windows.pak"));
+            Assert.Equal("TWO", Read("Target/" + Paks + "pakchunk2-Windows.pak"));
+            Assert.Equal("three", Read("Target/" + Paks + "pakchunk3-Windows.pak"));
+            Assert.Null(Read("Target/" + Paks + "pakchunk9-Windows.pak"));
+            Assert.Null(Read("Target/.svn/entries"));
+            Assert.Equal(3, File.ReadAllLines(Path.Combine(m_Root, "Local/Copy.csv")).Length);
+        }
+
+        [Fact]
+        public void DecryptFileMD5Hash_Folder_HashesSubfoldersButNotSvn()
+        {
+            Write("Client/Data/a.pak", "a");
+            Write("Client/.svn/entries", "svn");
+            FileUtillity Utillity = new FileUtillity();
+
+            Utillity.DecryptFileMD5Hash_Folder(Path.Combine(m_Root, "Client"));
+
+            string[] Hashed = Utillity.GetHashData().Keys.Where(Key => Key.StartsWith(m_Root)).ToArray();
+            Assert.Equal(new[] { Path.Combine(m_Root, "Client", "Data", "a.pak") }, Hashed);
+        }
+    }
+}
