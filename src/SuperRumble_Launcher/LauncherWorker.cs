@@ -32,7 +32,7 @@ namespace SuperRumble_Launcher
         private int m_ServerLauncherVersion = 0;
 
         // 다운로드 대기 목록과 그 전체 크기, 실패한 파일 목록
-        private List<Patch_Data> m_PatchList = new List<Patch_Data>();
+        private List<Patch_Data> m_PatchList;
         private List<Patch_Data> m_FailedList = new List<Patch_Data>();
         private long m_TotalSize = 0;
 
@@ -58,7 +58,10 @@ namespace SuperRumble_Launcher
             switch (m_Work)
             {
                 case DEFINE.INIT_PATCH:                 InitPatch(); break;
-                case DEFINE.DOWNLOAD_LAUNCHER_VERSION:  DownloadLauncherVersion(); break;
+                case DEFINE.DOWNLOAD_LAUNCHER_VERSION:
+                    m_Launcher.SetWorkTextValue("게임 버전을 확인중입니다");
+                    Download(DEFINE.CHECK_LAUNCHER, DEFINE.LAUNCHER_VERSION_FILE, DEFINE.VERSION_FILE);
+                    break;
                 case DEFINE.CHECK_LAUNCHER:             CheckLauncher(); break;
                 case DEFINE.DOWNLOAD_LAUNCHER:
                     m_Launcher.SetWorkTextValue("런처를 업데이트 중입니다");
@@ -121,12 +124,6 @@ namespace SuperRumble_Launcher
 
             Directory.CreateDirectory(m_TempDir);
             NextWork(DEFINE.DOWNLOAD_LAUNCHER_VERSION);
-        }
-
-        private void DownloadLauncherVersion()
-        {
-            m_Launcher.SetWorkTextValue("게임 버전을 확인중입니다");
-            Download(DEFINE.CHECK_LAUNCHER, DEFINE.LAUNCHER_VERSION_FILE, DEFINE.VERSION_FILE);
         }
 
         /// <summary>
