@@ -95,7 +95,8 @@ namespace SuperRumble_Launcher.Tests
             using (LauncherRun Run = new LauncherRun(3, 0, IsCdnDown: true))
             {
                 Process Launcher = Run.Start("account", "session");
-                System.Threading.Thread.Sleep(3000);
+                Run.WaitForWindow();
+                System.Threading.Thread.Sleep(2000);
 
                 Run.Click(978, 19);
                 Run.PressOk();

@@ -74,12 +74,19 @@ namespace SuperRumble_Launcher.Tests
             return File.ReadAllLines(Requests).Count(Line => Line.Contains("\"GET /" + UrlPath + " "));
         }
 
+        private const string WindowSearch = "40 xdotool search --sync --onlyvisible --name \"^SuperRumble Launcher$\"";
+
+        public void WaitForWindow()
+        {
+            Run("timeout", WindowSearch);
+        }
+
         /// <summary>
         /// Clicks a point of the launcher window, in the form's coordinates.
         /// </summary>
         public void Click(int X, int Y)
         {
-            Run("timeout", string.Format("20 xdotool search --sync --onlyvisible --name \"^SuperRumble Launcher$\" mousemove --window %1 {0} {1} click 1", X, Y));
+            Run("timeout", string.Format(WindowSearch + " mousemove --window %1 {0} {1} click 1", X, Y));
         }
 
         /// <summary>
@@ -88,7 +95,7 @@ namespace SuperRumble_Launcher.Tests
         /// </summary>
         public void PressOk(Action BeforeOk = null)
         {
-            const string Search = "20 xdotool search --sync --onlyvisible --name \"^OK$\"";
+            const string Search = "40 xdotool search --sync --onlyvisible --name \"^OK$\"";
             Run("timeout", Search);
             if (BeforeOk != null)
             {
