@@ -82,9 +82,14 @@ namespace SuperRumble_Launcher
             Work();
         }
 
-        private string ConfigPath()
+        private string InstallFile(string Name)
         {
-            return m_InstallDir + @"\" + DEFINE.PM_CONFIG;
+            return m_InstallDir + @"\" + Name;
+        }
+
+        private string TempFile(string Name)
+        {
+            return m_TempDir + @"\" + Name;
         }
 
         /// <summary>
@@ -100,23 +105,24 @@ namespace SuperRumble_Launcher
         private void InitPatch()
         {
             m_InstallDir = Application.StartupPath;
-            m_TempDir = m_InstallDir + @"\PatchTemp";
+            m_TempDir = InstallFile("PatchTemp");
 
-            Directory.CreateDirectory(m_InstallDir + @"\Log");
-            PatchToolLog.SetupFileLog(m_InstallDir + @"\Log");
+            string LogDir = InstallFile("Log");
+            Directory.CreateDirectory(LogDir);
+            PatchToolLog.SetupFileLog(LogDir);
 
-            string OldLauncher = TextReadWrite.GetPrivateProfileFromString(DEFINE.PATCH_MGR_SECTION, DEFINE.OLD_LAUNCHER_PATH, ConfigPath());
+            string OldLauncher = TextReadWrite.GetPrivateProfileFromString(DEFINE.PATCH_MGR_SECTION, DEFINE.OLD_LAUNCHER_PATH, InstallFile(DEFINE.PM_CONFIG));
             if (OldLauncher.Length > 0)
             {
                 FileUtillity.DeleteFile(OldLauncher);
             }
 
-            string DevelopCDN = TextReadWrite.GetPrivateProfileFromString(DEFINE.DEVELOPINI_KEY, DEFINE.DEVELOPINI_CDN, ConfigPath());
+            string DevelopCDN = TextReadWrite.GetPrivateProfileFromString(DEFINE.DEVELOPINI_KEY, DEFINE.DEVELOPINI_CDN, InstallFile(DEFINE.PM_CONFIG));
             if (DevelopCDN.Length > 0)
             {
                 m_CDNUrl = DevelopCDN;
             }
-            string DevelopLog = TextReadWrite.GetPrivateProfileFromString(DEFINE.DEVELOPINI_KEY, DEFINE.DEVELOPINI_LOGURL, ConfigPath());
+            string DevelopLog = TextReadWrite.GetPrivateProfileFromString(DEFINE.DEVELOPINI_KEY, DEFINE.DEVELOPINI_LOGURL, InstallFile(DEFINE.PM_CONFIG));
             if (DevelopLog.Length > 0)
             {
                 m_LogUrl = DevelopLog;
@@ -136,7 +142,7 @@ namespace SuperRumble_Launcher
             Downloader.InitURLDownload();
             foreach (string File in Files)
             {
-                Downloader.AddDownloadFile(m_CDNUrl + File, m_TempDir + @"\" + File);
+                Downloader.AddDownloadFile(m_CDNUrl + File, TempFile(File));
             }
 
             bool IsFailed = false;
@@ -173,10 +179,10 @@ namespace SuperRumble_Launcher
 
         private void CheckLauncher()
         {
-            m_ServerLauncherVersion = ReadVersion(m_TempDir + @"\" + DEFINE.LAUNCHER_VERSION_FILE, DEFINE.LAUNCERVERSION);
-            m_ServerVersion = ReadVersion(m_TempDir + @"\" + DEFINE.VERSION_FILE, DEFINE.VersionCMD);
-            int LocalLauncherVersion = ReadVersion(m_InstallDir + @"\" + DEFINE.LAUNCHER_VERSION_FILE, DEFINE.LAUNCERVERSION);
-            int LocalVersion = ReadVersion(m_InstallDir + @"\" + DEFINE.VERSION_FILE, DEFINE.VersionCMD);
+            m_ServerLauncherVersion = ReadVersion(TempFile(DEFINE.LAUNCHER_VERSION_FILE), DEFINE.LAUNCERVERSION);
+            m_ServerVersion = ReadVersion(TempFile(DEFINE.VERSION_FILE), DEFINE.VersionCMD);
+            int LocalLauncherVersion = ReadVersion(InstallFile(DEFINE.LAUNCHER_VERSION_FILE), DEFINE.LAUNCERVERSION);
+            int LocalVersion = ReadVersion(InstallFile(DEFINE.VERSION_FILE), DEFINE.VersionCMD);
             PatchToolLog.Send(string.Format("Launcher Version {0} / {1}, Client Version {2} / {3}", LocalLauncherVersion, m_ServerLauncherVersion, LocalVersion, m_ServerVersion));
 
             if (m_ServerLauncherVersion > LocalLauncherVersion)
@@ -203,10 +209,10 @@ namespace SuperRumble_Launcher
             string OldPath = ExePath + ".old";
             FileUtillity.DeleteFile(OldPath);
             File.Move(ExePath, OldPath);
-            File.Move(m_TempDir + @"\" + DEFINE.SuperRumbleLauncher, ExePath);
+            File.Move(TempFile(DEFINE.SuperRumbleLauncher), ExePath);
 
-            TextReadWrite.WritePrivateProfileFromString(DEFINE.PATCH_MGR_SECTION, DEFINE.OLD_LAUNCHER_PATH, OldPath, ConfigPath());
-            TextReadWrite.WritePrivateProfileFromInt(DEFINE.PATCH_MGR_SECTION, DEFINE.LAUNCERVERSION, m_ServerLauncherVersion, m_InstallDir + @"\" + DEFINE.LAUNCHER_VERSION_FILE);
+            TextReadWrite.WritePrivateProfileFromString(DEFINE.PATCH_MGR_SECTION, DEFINE.OLD_LAUNCHER_PATH, OldPath, InstallFile(DEFINE.PM_CONFIG));
+            TextReadWrite.WritePrivateProfileFromInt(DEFINE.PATCH_MGR_SECTION, DEFINE.LAUNCERVERSION, m_ServerLauncherVersion, InstallFile(DEFINE.LAUNCHER_VERSION_FILE));
 
             // The form closes first, so this launcher is gone by the time the new one looks for
             // a running launcher.
@@ -232,7 +238,7 @@ namespace SuperRumble_Launcher
         /// </summary>
         private bool IsPatchNeeded(Patch_Data Data, bool CheckHash, int LocalVersion)
         {
-            string FilePath = m_InstallDir + @"\" + Data.GetData(PATCH_INDEX.Patch_FileName);
+            string FilePath = InstallFile(Data.GetData(PATCH_INDEX.Patch_FileName));
             if (File.Exists(FilePath) == false)
             {
                 return true;
@@ -251,8 +257,8 @@ namespace SuperRumble_Launcher
         private void PatchProcess()
         {
             m_Launcher.SetWorkTextValue("게임 파일을 확인중입니다");
-            List<Patch_Data> ReadList = TextReadWrite.ReadPatchTextFile(m_TempDir + @"\" + DEFINE.PATCH_FILELIST);
-            int LocalVersion = ReadVersion(m_InstallDir + @"\" + DEFINE.VERSION_FILE, DEFINE.VersionCMD);
+            List<Patch_Data> ReadList = TextReadWrite.ReadPatchTextFile(TempFile(DEFINE.PATCH_FILELIST));
+            int LocalVersion = ReadVersion(InstallFile(DEFINE.VERSION_FILE), DEFINE.VersionCMD);
             List<Patch_Data> PatchList = new List<Patch_Data>();
             for (int i = 0; i < ReadList.Count; ++i)
             {
@@ -323,7 +329,7 @@ namespace SuperRumble_Launcher
 
         public void SaveVersion()
         {
-            TextReadWrite.WritePrivateProfileFromInt(DEFINE.PATCH_MGR_SECTION, DEFINE.VersionCMD, m_ServerVersion, m_InstallDir + @"\" + DEFINE.VERSION_FILE);
+            TextReadWrite.WritePrivateProfileFromInt(DEFINE.PATCH_MGR_SECTION, DEFINE.VersionCMD, m_ServerVersion, InstallFile(DEFINE.VERSION_FILE));
         }
 
         public void RetryFailedFile()
@@ -338,7 +344,7 @@ namespace SuperRumble_Launcher
 
         private void RunClient()
         {
-            string ClientPath = m_InstallDir + @"\" + DEFINE.CLIENT_FILE;
+            string ClientPath = InstallFile(DEFINE.CLIENT_FILE);
             if (File.Exists(ClientPath) == false)
             {
                 m_Launcher.ErrorMessageBox("게임 실행 파일을 찾을 수 없습니다. 무결성 검사를 실행해주세요");
