@@ -72,6 +72,10 @@ static const char *FindKey(const char *text, const char *section, const char *ke
         {
             const char *name = begin + 1;
             inSection = Same(name, Trim(&name, begin + length - 1), section);
+            if (inSection && *sectionEnd == NULL)
+            {
+                *sectionEnd = next;
+            }
         }
         else if (inSection)
         {
@@ -90,10 +94,6 @@ static const char *FindKey(const char *text, const char *section, const char *ke
             {
                 *sectionEnd = next;
             }
-        }
-        if (inSection && *sectionEnd == NULL)
-        {
-            *sectionEnd = next;
         }
         line = next;
     }
