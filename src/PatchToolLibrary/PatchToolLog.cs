@@ -52,14 +52,17 @@ namespace PatchToolLibrary
 
         static public void ReleaseFileLog()
         {
-            IsFilelog = false;
-            if (LogFileSteam != null)
-                LogFileSteam.Close();
+            lock (Logs)
+            {
+                IsFilelog = false;
+                if (LogFileSteam != null)
+                    LogFileSteam.Close();
+            }
         }
 
         /// <summary>
-        /// Called from timer and WebClient callbacks as well, with no locking around the writer or
-        /// the list.
+        /// Called from timer and WebClient callbacks as well, so the writer and the list are used
+        /// under one lock.
         /// </summary>
         static public void Send(string LogString,bool FileLog = true, bool Critical = false)
         {
@@ -69,17 +72,20 @@ namespace PatchToolLibrary
             }
 
             Console.WriteLine(LogString);
-            if (IsFilelog && FileLog)
+            lock (Logs)
             {
-                var time = DateTime.UtcNow;
-                LogFileSteam.WriteLine(string.Format("[{0}]{1}", string.Format("{0}.{1}.{2}.{3}:{4}:{5}:{6}", time.Year,
-                                                            time.Month, time.Day, time.Hour, time.Minute, time.Second, time.Millisecond), LogString));
-                
-            }
+                if (IsFilelog && FileLog)
+                {
+                    var time = DateTime.UtcNow;
+                    LogFileSteam.WriteLine(string.Format("[{0}]{1}", string.Format("{0}.{1}.{2}.{3}:{4}:{5}:{6}", time.Year,
+                                                                time.Month, time.Day, time.Hour, time.Minute, time.Second, time.Millisecond), LogString));
+                    
+                }
 
-            if(Critical)
-            {
-                Logs.Add(LogString);
+                if(Critical)
+                {
+                    Logs.Add(LogString);
+                }
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using PatchToolLibrary;
 using Xunit;
 
@@ -11,7 +12,7 @@ namespace SuperRumble_Launcher.Tests
     /// </summary>
     public class PatchToolLibraryTests : IDisposable
     {
-        private readonly string m_Root = Path.Combine(Path.GetTempPath(), "library-" + Guid.NewGuid().ToString("N"));
+        private readonly string m_Root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "library-" + Guid.NewGuid().ToString("N"))).FullName;
 
         public void Dispose()
         {
@@ -70,6 +71,30 @@ namespace SuperRumble_Launcher.Tests
 
             string[] Hashed = Utillity.GetHashData().Keys.Where(Key => Key.StartsWith(m_Root)).ToArray();
             Assert.Equal(new[] { Path.Combine(m_Root, "Client", "Data", "a.pak") }, Hashed);
+        }
+    
+        [Fact]
+        public void Send_FromSeveralThreads_KeepsEveryLineInTheFileAndTheCriticalList()
+        {
+            int Before = PatchToolLog.GetStringLogs().Count;
+            TextWriter Console = System.Console.Out;
+            System.Console.SetOut(TextWriter.Null);
+            PatchToolLog.SetupFileLog(m_Root);
+            Thread[] Senders = Enumerable.Range(0, 4).Select(Index => new Thread(() =>
+            {
+                for (int i = 0; i < 20000; ++i)
+                {
+                    PatchToolLog.Send("line", true, true);
+                }
+            })).ToArray();
+            Array.ForEach(Senders, Sender => Sender.Start());
+            Array.ForEach(Senders, Sender => Sender.Join());
+            PatchToolLog.ReleaseFileLog();
+            System.Console.SetOut(Console);
+
+            Assert.Equal(80000, PatchToolLog.GetStringLogs().Count - Before);
+            Assert.All(File.ReadAllLines(PatchToolLog.GetFilePath()), Line => Assert.EndsWith("]line", Line));
+            Assert.Equal(80000, File.ReadAllLines(PatchToolLog.GetFilePath()).Length);
         }
     }
 }
