@@ -10,11 +10,13 @@ namespace PatchToolLibrary
     {
         static private RegistryKey FindRegistryKey(string[] Keys)
         {
-            // Keys opened along the way are not closed, only replaced by the next one.
+            // Each key opened along the way is closed once the next one is open.
             RegistryKey Key = Registry.CurrentUser.OpenSubKey("SOFTWARE");
             foreach(string Search in Keys)
             {
+                RegistryKey Parent = Key;
                 Key = Key.OpenSubKey(Search, false);
+                Parent.Close();
                 if (Key == null)
                 {
                     return null;
@@ -37,15 +39,20 @@ namespace PatchToolLibrary
         }
 
         /// <summary>
-        /// Despite its name, this only opens existing keys for writing. A missing key gives null,
-        /// and the next OpenSubKey call then throws a NullReferenceException.
+        /// Despite its name, this only opens existing keys for writing. A missing key gives null.
         /// </summary>
         static private RegistryKey CreateRegistryKey(string[] Keys)
         {
             RegistryKey Key = Registry.CurrentUser.OpenSubKey("SOFTWARE");
             foreach (string Search in Keys)
             {
+                RegistryKey Parent = Key;
                 Key = Key.OpenSubKey(Search, true);
+                Parent.Close();
+                if (Key == null)
+                {
+                    return null;
+                }
             }
             return Key;
         }
@@ -60,6 +67,7 @@ namespace PatchToolLibrary
             }
 
             Regedit.SetValue(Name, Value);
+            Regedit.Close();
             return true;
         }
 
@@ -76,10 +84,13 @@ namespace PatchToolLibrary
                 return false;
             }
 
-            if(IsValueNameFromKey(RegKey,Name))
+            using (RegKey)
             {
-                OutValue = RegKey.GetValue(Name).ToString();
-                return true;
+                if(IsValueNameFromKey(RegKey,Name))
+                {
+                    OutValue = RegKey.GetValue(Name).ToString();
+                    return true;
+                }
             }
             return false;
         }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using Microsoft.Win32;
 using PatchToolLibrary;
 using Xunit;
 
@@ -95,6 +96,25 @@ namespace SuperRumble_Launcher.Tests
             Assert.Equal(80000, PatchToolLog.GetStringLogs().Count - Before);
             Assert.All(File.ReadAllLines(PatchToolLog.GetFilePath()), Line => Assert.EndsWith("]line", Line));
             Assert.Equal(80000, File.ReadAllLines(PatchToolLog.GetFilePath()).Length);
+        }
+
+        [Fact]
+        public void WriteRegistry_ReturnsFalseUnderAMissingKey_AndWritesUnderAnExistingOne()
+        {
+            string Key = "Launcher-" + Guid.NewGuid().ToString("N");
+            Registry.CurrentUser.CreateSubKey("SOFTWARE\\" + Key).Close();
+            try
+            {
+                string Value = "";
+                Assert.False(RegistryEdit.WriteRegistry(new[] { Key, "Missing", "Game" }, DEFINE.INSTAL_REGKEY, m_Root));
+                Assert.True(RegistryEdit.WriteRegistry(new[] { Key }, DEFINE.INSTAL_REGKEY, m_Root));
+                Assert.True(RegistryEdit.ReadRegistry(new[] { Key }, DEFINE.INSTAL_REGKEY, ref Value));
+                Assert.Equal(m_Root, Value);
+            }
+            finally
+            {
+                Registry.CurrentUser.DeleteSubKeyTree("SOFTWARE\\" + Key);
+            }
         }
     }
 }
