@@ -91,9 +91,8 @@ namespace PatchToolLibrary
                 return false;
             }
 
-            // The FileStream returned by Create is not closed, so the new file stays open until it
-            // is finalized.
-            fileInfo.Create();
+            // The FileStream returned by Create is closed at once, so the new file is free to write.
+            fileInfo.Create().Close();
             return true;
 
         }

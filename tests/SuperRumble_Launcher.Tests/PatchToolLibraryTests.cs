@@ -116,5 +116,14 @@ namespace SuperRumble_Launcher.Tests
                 Registry.CurrentUser.DeleteSubKeyTree("SOFTWARE\\" + Key);
             }
         }
+
+        [Fact]
+        public void CreateINI_LeavesTheNewFileFreeToWrite()
+        {
+
+            Assert.True(TextReadWrite.CreateINI(m_Root, "/Config.ini"));
+            File.WriteAllText(Path.Combine(m_Root, "Config.ini"), "[DEVELOP]");
+            Assert.False(TextReadWrite.CreateINI(m_Root, "/Config.ini"));
+        }
     }
 }
