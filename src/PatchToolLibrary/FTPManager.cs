@@ -64,6 +64,8 @@ namespace PatchToolLibrary
         void InitParams()
         {
             TotalSteamSize = 0;
+            RetryCount = 0;
+            IsSuccess = true;
         }
 
         public bool IsWork()
@@ -278,6 +280,9 @@ namespace PatchToolLibrary
                     IsSuccess = false;
                     PatchToolLog.Send(string.Format("FTP Failed Error log : {1} - {0}", EvenArgs.Error.Message, CurrentPath), true, true);
                     RetryTimer.Stop();
+                    // The batch ends here, so its remaining files do not hold up the next one.
+                    SubWorkList.Clear();
+                    WorkDatas.Clear();
                     // Raised without a null check, so a failed download with no subscriber throws.
                     OnFTPWorkComplete(FTPResult.FTPResult_Failed);
                     return;

@@ -125,5 +125,33 @@ namespace SuperRumble_Launcher.Tests
             File.WriteAllText(Path.Combine(m_Root, "Config.ini"), "[DEVELOP]");
             Assert.False(TextReadWrite.CreateINI(m_Root, "/Config.ini"));
         }
+
+        /// <summary>
+        /// A batch that gives up on a missing file, then a new batch: the new one starts afresh.
+        /// </summary>
+        [Fact]
+        public void FTPManager_AfterAFailedBatch_DownloadsTheNextBatch()
+        {
+            Write("Cdn/b.pak", "b");
+            Directory.CreateDirectory(Path.Combine(m_Root, "Install"));
+            FTPManager Manager = new FTPManager();
+            Manager.Init(new Uri(Path.Combine(m_Root, "Cdn")).AbsoluteUri + "/", "", "", Path.Combine(m_Root, "Install"));
+            FTPManager.FTPResult Result = FTPManager.FTPResult.FTPResult_Success;
+            AutoResetEvent Done = new AutoResetEvent(false);
+            Manager.OnFTPWorkComplete += (Complete) => { Result = Complete; Done.Set(); };
+
+            Manager.AddWaitData(new Patch_Data("missing.pak", "", "1", "0", "1"));
+            Manager.AddWaitData(new Patch_Data("b.pak", "", "1", "0", "1"));
+            Assert.True(Manager.DownloadStart());
+            Assert.True(Done.WaitOne(30000));
+            Assert.Equal(FTPManager.FTPResult.FTPResult_Failed, Result);
+
+            Manager.AddWaitData(new Patch_Data("b.pak", "", "1", "0", "1"));
+            Assert.True(Manager.DownloadStart());
+            Assert.True(Done.WaitOne(30000));
+            Assert.Equal(FTPManager.FTPResult.FTPResult_Success, Result);
+            Assert.True(Manager.IsSuccessed());
+            Assert.Equal("b", Read("Install/b.pak"));
+        }
     }
 }
