@@ -5,7 +5,6 @@
  * a separator, as on Windows. Sections and keys match without regard to case.
  */
 #include <ctype.h>
-#include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -128,8 +127,8 @@ int GetPrivateProfileString(const char *section, const char *key, const char *de
     return (int)length;
 }
 
-int64_t WritePrivateProfileString(const char *section, const char *key, const char *val,
-                                  const char *filePath)
+int WritePrivateProfileString(const char *section, const char *key, const char *val,
+                              const char *filePath)
 {
     char unixPath[4096];
     char *text = ReadWhole(filePath, unixPath);

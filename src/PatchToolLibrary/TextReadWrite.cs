@@ -9,10 +9,10 @@ namespace PatchToolLibrary
     public static class TextReadWrite
     {
         /// <summary>
-        /// The Win32 function returns a BOOL, but it is declared here as long.
+        /// The Win32 function returns a BOOL, a 4-byte int.
         /// </summary>
         [DllImport("kernel32", PreserveSig = true)]
-        public static extern long WritePrivateProfileString(string section, string key, string val, string filePath);
+        public static extern int WritePrivateProfileString(string section, string key, string val, string filePath);
 
         [DllImport("kernel32")]
         private static extern int GetPrivateProfileString(string section, string key, string def, StringBuilder retVal, int size, string filePath);
