@@ -42,7 +42,7 @@ namespace PatchToolLibrary
                     i++;
 
                     if (secondsToWait != 0)
-                        new ManualResetEvent(false).WaitOne(lockingDelaySeconds * 1000);
+                        Thread.Sleep(lockingDelaySeconds * 1000);
                 }
             }
             return isLocked;
@@ -83,8 +83,11 @@ namespace PatchToolLibrary
             StringBuilder sb = new StringBuilder();
 
             Byte[] data = System.IO.File.ReadAllBytes(FileDir);
-            MD5 md5 = new MD5CryptoServiceProvider();
-            byte[] md5Data = md5.ComputeHash(data);
+            byte[] md5Data;
+            using (MD5 md5 = new MD5CryptoServiceProvider())
+            {
+                md5Data = md5.ComputeHash(data);
+            }
 
             for (int i = 0; i < md5Data.Length; i++)
             {
