@@ -37,7 +37,7 @@ namespace PatchToolLibrary
                 // Keeps only the part after the repository URL, so the remainder is compared as a
                 // path relative to that URL.
                 string Url = URL.Remove(0, index + SVNURL.Length);
-                Url = Url.Replace(".uasset", "");
+                Url = Url.Replace(".uasset", "").Replace(".umap", "");
                 for (int i = 0; i < ChunksInfos.Length; i++)
                 {
                     string[] Splited = ChunksInfos[i].Split(',');
