@@ -13,19 +13,31 @@ namespace SuperRumble_Launcher
         /// </summary>
         private bool IsHover;      //保存图片的鼠标效果
 
-        [DefaultValue(FlatStyle.Standard)]
+        [DefaultValue(null)]
         [Localizable(true)]
         public virtual Image HoverImage { get; set; }               //定义获取和设置悬空时对象的显示效果
 
-        [DefaultValue(FlatStyle.Standard)]
+        [DefaultValue(null)]
         [Localizable(true)]
         public virtual Image PressedImage { get; set;}              //定义获取和设置点击时对象的显示效果
 
-        [DefaultValue(FlatStyle.Standard)]
+        [DefaultValue(null)]
         [Localizable(true)]
-        public virtual Image NoramlImage { get; set; }              //定义获取和设置初始化时对象的显示效果
+        public virtual Image NoramlImage                            //定义获取和设置初始化时对象的显示效果
+        {
+            get { return m_NoramlImage; }
+            set
+            {
+                m_NoramlImage = value;
+                // The designer sets this after the constructor has run, so the normal picture
+                // becomes the first one here, unless a background was given already.
+                if (this.BackgroundImage == null)
+                    this.BackgroundImage = value;
+            }
+        }
+        private Image m_NoramlImage;
 
-        [DefaultValue(FlatStyle.Standard)]
+        [DefaultValue(null)]
         [Localizable(true)]
         public virtual Image DisableImage { get; set; }             //定义获取和设置禁用时对象的显示效果
 
