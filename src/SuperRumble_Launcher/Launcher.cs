@@ -70,7 +70,7 @@ namespace SuperRumble_Launcher
             }
             else
             {
-                VisibleControl.Visible = Enable;
+                VisibleControl.Enabled = Enable;
             }
         }
         public void SetCheckBtnEnable(Control VisibleControl, bool Enable)
@@ -82,7 +82,7 @@ namespace SuperRumble_Launcher
             }
             else
             {
-                VisibleControl.Visible = Enable;
+                VisibleControl.Enabled = Enable;
             }
         }
         private delegate void SetLabelBlock(LAUNCHER_WORK eWork, string Value);
