@@ -73,7 +73,7 @@ namespace SuperRumble_Launcher.Tests
             string[] Hashed = Utillity.GetHashData().Keys.Where(Key => Key.StartsWith(m_Root)).ToArray();
             Assert.Equal(new[] { Path.Combine(m_Root, "Client", "Data", "a.pak") }, Hashed);
         }
-    
+
         [Fact]
         public void Send_FromSeveralThreads_KeepsEveryLineInTheFileAndTheCriticalList()
         {
@@ -92,10 +92,11 @@ namespace SuperRumble_Launcher.Tests
             Array.ForEach(Senders, Sender => Sender.Join());
             PatchToolLog.ReleaseFileLog();
             System.Console.SetOut(Console);
+            string[] Lines = File.ReadAllLines(PatchToolLog.GetFilePath());
 
             Assert.Equal(80000, PatchToolLog.GetStringLogs().Count - Before);
-            Assert.All(File.ReadAllLines(PatchToolLog.GetFilePath()), Line => Assert.EndsWith("]line", Line));
-            Assert.Equal(80000, File.ReadAllLines(PatchToolLog.GetFilePath()).Length);
+            Assert.All(Lines, Line => Assert.EndsWith("]line", Line));
+            Assert.Equal(80000, Lines.Length);
         }
 
         [Fact]
@@ -120,7 +121,6 @@ namespace SuperRumble_Launcher.Tests
         [Fact]
         public void CreateINI_LeavesTheNewFileFreeToWrite()
         {
-
             Assert.True(TextReadWrite.CreateINI(m_Root, "/Config.ini"));
             File.WriteAllText(Path.Combine(m_Root, "Config.ini"), "[DEVELOP]");
             Assert.False(TextReadWrite.CreateINI(m_Root, "/Config.ini"));
