@@ -5,7 +5,7 @@ namespace PatchToolLibrary
     //패치 옵션
     static class DEFINE
     {
-        public const int PROG_MAX_SIZE = 728;// 오토패치 프로그램 갯수
+        public const int PROG_MAX_SIZE = 728;// 진행 바 최대 너비
 
         public const string MakePatchList = "MakePatchList";
         public const string VERSION_FILE = "Version.ini";

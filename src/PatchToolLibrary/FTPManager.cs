@@ -224,7 +224,7 @@ namespace PatchToolLibrary
             }
 
             RetryTimer = new System.Timers.Timer();
-            RetryTimer.Interval = 1000;
+            RetryTimer.Interval = DEFINE.RetryInterval;
             RetryTimer.Elapsed += new ElapsedEventHandler(RetryDownalodDElapsed);
 
             DataCopyWaitToWork();
@@ -270,7 +270,7 @@ namespace PatchToolLibrary
             {
                 // Allows one first attempt plus six retries, since RetryCount runs from 0 to 5
                 // before giving up.
-                if (RetryCount <= 5)
+                if (RetryCount <= DEFINE.RetryCount)
                 {
                     RetryTimer.Start();
                     return;

@@ -8,7 +8,7 @@ namespace PatchToolLibrary
     /// </summary>
     public class Patch_Data
     {
-        string[] Data = new string[5];
+        string[] Data = new string[(int)PATCH_INDEX.Patch_Max];
         
         /// <summary>
         /// Starts every field as an empty string rather than null, so callers can check Length
@@ -16,7 +16,7 @@ namespace PatchToolLibrary
         /// </summary>
         public Patch_Data()
         {
-            for(int i =0;i< 5;++i)
+            for(int i =0;i< (int)PATCH_INDEX.Patch_Max;++i)
             {
                 SetData((PATCH_INDEX)i, "");
             }
@@ -36,7 +36,7 @@ namespace PatchToolLibrary
         /// </summary>
         public Patch_Data(Patch_Data InPatchData)
         {
-            for (int i = 0; i < 5; ++i)
+            for (int i = 0; i < (int)PATCH_INDEX.Patch_Max; ++i)
             {
                 SetData((PATCH_INDEX)i, InPatchData.GetData((PATCH_INDEX)i));
             }

@@ -51,9 +51,9 @@ namespace PatchToolLibrary
             string[] Write = new string[ListCount]; ;
             for(int i=0;i< ListCount; ++i)
             {
-                for (int j = 0; j < 5; ++j)
+                for (int j = 0; j < (int)PATCH_INDEX.Patch_Max; ++j)
                 {
-                    Write[i] += (WriteList[i].GetData((PATCH_INDEX)j) + "^");
+                    Write[i] += (WriteList[i].GetData((PATCH_INDEX)j) + DEFINE.PATCH_TOKEN);
                 }
             }
             System.IO.File.WriteAllLines(TextPath, Write, Encoding.Unicode);
@@ -70,9 +70,9 @@ namespace PatchToolLibrary
             {
                 // Any line with fewer than five '^' separators, including a blank line, makes
                 // Splited[j] throw.
-                string[] Splited = stdText.ToString().Split('^');
+                string[] Splited = stdText.ToString().Split(DEFINE.PATCH_TOKEN);
                 PatchData = new Patch_Data();
-                for (int j = 0; j < 5; ++j)
+                for (int j = 0; j < (int)PATCH_INDEX.Patch_Max; ++j)
                 {
                     PatchData.SetData((PATCH_INDEX)j,Splited[j]);
                 }

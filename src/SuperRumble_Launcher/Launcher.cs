@@ -134,7 +134,7 @@ namespace SuperRumble_Launcher
             {
                 // Height is kept; only the width is scaled to show progress.
                 float fValue = (float)Value * 0.01f;
-                float fWidth = 728.0f * fValue;
+                float fWidth = PatchToolLibrary.DEFINE.PROG_MAX_SIZE * fValue;
                 TargetProgressbar.Size = new Size((int)fWidth, TargetProgressbar.Size.Height);
             }
         }
@@ -310,7 +310,7 @@ namespace SuperRumble_Launcher
 
         private void BtnGameStart_Click(object sender, EventArgs e)
         {
-            m_LauncherWorker.SetWork(64);
+            m_LauncherWorker.SetWork(PatchToolLibrary.DEFINE.RUN_CLINET);
             m_LauncherWorker.Work();
         }
 
@@ -366,7 +366,7 @@ namespace SuperRumble_Launcher
             // File-check mode must be set before Work runs so the worker checks files instead of
             // running a normal patch.
             m_LauncherWorker.SetFileCheck(true);
-            m_LauncherWorker.SetWork(512);
+            m_LauncherWorker.SetWork(PatchToolLibrary.DEFINE.DOWNLOAD_PATCHLIST);
             m_LauncherWorker.Work();
         }
 
