@@ -129,7 +129,7 @@ namespace PatchToolLibrary
         void CreateSubList(Patch_Data Data)
         {
             CurrentFile = Data.GetData(PATCH_INDEX.Patch_FileName);
-            PatchToolLog.Send(string.Format("Create Sub List", Data.GetData(PATCH_INDEX.Patch_FileName)),false);
+            PatchToolLog.Send("Create Sub List",false);
 
             SubWorkList.Add(Data.GetData(PATCH_INDEX.Patch_FileName));
             PatchToolLog.Send(string.Format("Create Sub List No Zip - {0}", Data.GetData(PATCH_INDEX.Patch_FileName)),false);
@@ -151,7 +151,7 @@ namespace PatchToolLibrary
                     using (FtpWebResponse response = (FtpWebResponse)request.GetResponse())
                     {
                         response.Close();
-                        return true; ;
+                        return true;
                     }
                 }
                 catch
@@ -190,9 +190,8 @@ namespace PatchToolLibrary
                                 response.Close();
                             }
                         }
-                        catch (WebException ex)
+                        catch (WebException)
                         {
-                            FtpWebResponse response = (FtpWebResponse)ex.Response;
                         }
                     }
                 }

@@ -210,7 +210,7 @@ namespace PatchToolLibrary
                 }
 
                 {
-                    PatchToolLog.Send(string.Format("Remove Duplaceted"));
+                    PatchToolLog.Send("Remove Duplaceted");
                     // Several sources can add the same chunk, so duplicates are removed before
                     // logging and copying.
                     UpdateChunkList = UpdateChunkList.Distinct().ToList();

@@ -25,7 +25,6 @@ namespace PatchToolLibrary
         public static string GetPrivateProfileFromString(string section, string key, string filePath)
         {
             var Reader = new StringBuilder(65536);
-            Reader.Clear();
             GetPrivateProfileString(section, key, string.Empty, Reader, 65536, filePath);
 
             return Reader.ToString();
@@ -48,7 +47,7 @@ namespace PatchToolLibrary
         public static void WritePatchTextFile(List<Patch_Data> WriteList,string TextPath)
         {
             int ListCount = WriteList.Count;        // 사이즈 캐싱 
-            string[] Write = new string[ListCount]; ;
+            string[] Write = new string[ListCount];
             for(int i=0;i< ListCount; ++i)
             {
                 for (int j = 0; j < (int)PATCH_INDEX.Patch_Max; ++j)
@@ -70,7 +69,7 @@ namespace PatchToolLibrary
             {
                 // Any line with fewer than five '^' separators, including a blank line, makes
                 // Splited[j] throw.
-                string[] Splited = stdText.ToString().Split(DEFINE.PATCH_TOKEN);
+                string[] Splited = stdText.Split(DEFINE.PATCH_TOKEN);
                 PatchData = new Patch_Data();
                 for (int j = 0; j < (int)PATCH_INDEX.Patch_Max; ++j)
                 {

@@ -71,7 +71,7 @@ namespace PatchToolLibrary
             {
                 // The count is taken before the next file starts, so 0 means the last file has
                 // just finished.
-                URLDonwloadCompleted(this, e.Cancelled, e.Error, DownloadList.Count());
+                URLDonwloadCompleted(this, e.Cancelled, e.Error, DownloadList.Count);
             }
             // This chains the queue: each completion starts the next file, so one outside call to
             // DownloadLoop drains the whole list.

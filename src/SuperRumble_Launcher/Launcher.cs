@@ -133,7 +133,7 @@ namespace SuperRumble_Launcher
             else
             {
                 // Height is kept; only the width is scaled to show progress.
-                float fValue = (float)Value * 0.01f;
+                float fValue = Value * 0.01f;
                 float fWidth = PatchToolLibrary.DEFINE.PROG_MAX_SIZE * fValue;
                 TargetProgressbar.Size = new Size((int)fWidth, TargetProgressbar.Size.Height);
             }
@@ -166,7 +166,7 @@ namespace SuperRumble_Launcher
             SetControlEnable(BtnGameStart,false);
             SetControlEnable(BtnCheckFile, false);
             SetControlEnable(BtnSetting, false);
-            SetWorkTextValue(String.Format("{0}", "게임 버전을 확인중입니다"));
+            SetWorkTextValue("게임 버전을 확인중입니다");
 
             PatchStart();
 
@@ -211,7 +211,7 @@ namespace SuperRumble_Launcher
             {
                 case LAUNCHER_RESULT.SUCCESS_RESULT:
                     m_LauncherWorker.SaveVersion();
-                    SetWorkTextValue(String.Format("{0}", "게임 실행이 가능합니다"));
+                    SetWorkTextValue("게임 실행이 가능합니다");
                     SetControlEnable(BtnSetting, true);
                     SetControlEnable(BtnGameStart, true);
                     SetControlEnable(BtnCheckFile, true);
@@ -222,7 +222,7 @@ namespace SuperRumble_Launcher
                     SetControlEnable(BtnSetting, false);
                     SetControlEnable(BtnGameStart, false);
                     SetControlEnable(BtnCheckFile, false);
-                    SetWorkTextValue(String.Format("{0}", "로그인 인증 실패."));
+                    SetWorkTextValue("로그인 인증 실패.");
                     SetProgrebarValue(LAUNCHER_WORK.LAUNCHER_FILECHECK, 0);
                     SetProgrebarValue(LAUNCHER_WORK.LAUNCHER_DOWNLOAD,  0);
                     break;
@@ -230,7 +230,7 @@ namespace SuperRumble_Launcher
                     SetControlEnable(BtnSetting, true);
                     SetControlEnable(BtnGameStart, false);
                     SetControlEnable(BtnCheckFile, true);
-                    SetWorkTextValue(String.Format("{0}", "패치 다운로드 실패. 네트워크 연결 상태가 좋지 않습니다"));
+                    SetWorkTextValue("패치 다운로드 실패. 네트워크 연결 상태가 좋지 않습니다");
                     SetProgrebarValue(LAUNCHER_WORK.LAUNCHER_FILECHECK, 0);
                     SetProgrebarValue(LAUNCHER_WORK.LAUNCHER_DOWNLOAD, 0);
                     break;
@@ -238,7 +238,7 @@ namespace SuperRumble_Launcher
                     SetControlEnable(BtnSetting, true);
                     SetControlEnable(BtnGameStart, false);
                     SetControlEnable(BtnCheckFile, true);
-                    SetWorkTextValue(String.Format("{0}", "패치 실패. 무결성 검사를 실행해주세요"));
+                    SetWorkTextValue("패치 실패. 무결성 검사를 실행해주세요");
                     SetProgrebarValue(LAUNCHER_WORK.LAUNCHER_FILECHECK, 0);
                     SetProgrebarValue(LAUNCHER_WORK.LAUNCHER_DOWNLOAD, 0);
 
@@ -358,7 +358,7 @@ namespace SuperRumble_Launcher
             SetControlEnable(BtnGameStart, false);
             SetControlEnable(BtnCheckFile, false);
             SetControlEnable(BtnSetting, false);
-            SetWorkTextValue(String.Format("{0}", "게임 파일을 확인중입니다"));
+            SetWorkTextValue("게임 파일을 확인중입니다");
             SetLabelBlockValue(LAUNCHER_WORK.LAUNCHER_FILECHECK, "");
             SetLabelBlockValue(LAUNCHER_WORK.LAUNCHER_DOWNLOAD,  "");
             SetProgrebarValue(LAUNCHER_WORK.LAUNCHER_FILECHECK,0);

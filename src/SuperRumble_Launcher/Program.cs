@@ -19,7 +19,7 @@ namespace SuperRumble_Launcher
             if (Process.GetProcessesByName(Process.GetCurrentProcess().ProcessName.ToUpper()).Length > 1) //  실행 프로세스로 존재 여부 확인
             {       // 존재
                 // Returning here skips the form, so the second instance exits without patching.
-                MessageBox.Show(string.Format("런처가 이미 실행 중입니다."));        //   메세지 풍선 셋팅
+                MessageBox.Show("런처가 이미 실행 중입니다.");        //   메세지 풍선 셋팅
                 return;
             }
 
