@@ -61,7 +61,7 @@ namespace PatchToolLibrary
         /// <summary>
         /// 패치 갯수
         /// </summary>
-        public const string PATH_COUNT = "PATCH_COUNT";
+        public const string PATCH_COUNT = "PATCH_COUNT";
 
         /// <summary>
         /// 파일이름 버전 패치에 쓰일 토큰

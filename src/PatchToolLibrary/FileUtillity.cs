@@ -73,7 +73,7 @@ namespace PatchToolLibrary
         /// Returns the uppercase hex MD5 of the file. .pdb and .txt files return an empty string so
         /// that they are left out.
         /// </summary>
-        static public string DecryptMD5Hash_File(string FileDir)
+        static public string ComputeMD5Hash_File(string FileDir)
         {
             FileInfo File = new FileInfo(FileDir);
             if (File.Exists && IsFiltering(File))       // PDB txt 예외 처리 
@@ -118,9 +118,9 @@ namespace PatchToolLibrary
             {
                 foreach (string Path in folder)
                 {
-                    string[] PaTHS = Path.Split('\\', '/');
+                    string[] Names = Path.Split('\\', '/');
 
-                    if (PaTHS[PaTHS.Length - 1] != ".svn")
+                    if (Names[Names.Length - 1] != ".svn")
                     {
                         FileUtillity.FindFiles(Path, ref FindFiles);
                     }
@@ -134,7 +134,7 @@ namespace PatchToolLibrary
         /// HashData is static and Add throws on a key that already exists, so hashing the same
         /// folder twice fails. Each file is hashed twice.
         /// </summary>
-        public bool DecryptFileMD5Hash_Folder(string FolderPath)
+        public bool ComputeFileMD5Hash_Folder(string FolderPath)
         {
 
             string[] files = Directory.GetFiles(FolderPath);
@@ -147,9 +147,9 @@ namespace PatchToolLibrary
                 foreach (string file in files)
                 {
                     PatchToolLog.Send(string.Format("MD5Hash Read - {0}", file));
-                    if (DecryptMD5Hash_File(file) != string.Empty)    // 파일이 없으면 생성하지 않기 
+                    if (ComputeMD5Hash_File(file) != string.Empty)    // 파일이 없으면 생성하지 않기 
                     {
-                        HashData.Add(file, DecryptMD5Hash_File(file));
+                        HashData.Add(file, ComputeMD5Hash_File(file));
                     }
                 }
             }
@@ -159,11 +159,11 @@ namespace PatchToolLibrary
             {
                 foreach (string Path in folder)
                 {
-                    string[] PaTHS = Path.Split('\\', '/');
+                    string[] Names = Path.Split('\\', '/');
 
-                    if(PaTHS[PaTHS.Length - 1] != ".svn")
+                    if(Names[Names.Length - 1] != ".svn")
                     {
-                        DecryptFileMD5Hash_Folder(Path);
+                        ComputeFileMD5Hash_Folder(Path);
                     }
                 }
             }

@@ -39,9 +39,9 @@ namespace PatchToolLibrary
         }
 
         /// <summary>
-        /// Despite its name, this only opens existing keys for writing. A missing key gives null.
+        /// Opens existing keys for writing; it creates none. A missing key gives null.
         /// </summary>
-        static private RegistryKey CreateRegistryKey(string[] Keys)
+        static private RegistryKey OpenWritableRegistryKey(string[] Keys)
         {
             RegistryKey Key = Registry.CurrentUser.OpenSubKey("SOFTWARE");
             foreach (string Search in Keys)
@@ -60,7 +60,7 @@ namespace PatchToolLibrary
 
         static public bool WriteRegistry( string[] Keys, string Name, string Value)
         {
-            RegistryKey Regedit = CreateRegistryKey(Keys);
+            RegistryKey Regedit = OpenWritableRegistryKey(Keys);
             if(Regedit == null)
             {
                 return false;

@@ -48,41 +48,41 @@ namespace SuperRumble_Launcher
                 VisibleControl.Visible = IsVibible;
             }
         }
-        private delegate void SetEnable(Control VisibleControl, bool Enable);
-        public void SetControlEnable(Control VisibleControl, bool Enable)
+        private delegate void SetEnable(Control EnableControl, bool Enable);
+        public void SetControlEnable(Control EnableControl, bool Enable)
         {
-            if (VisibleControl.InvokeRequired)
+            if (EnableControl.InvokeRequired)
             {
                 SetEnable InvokeDelegate = SetControlEnable;
-                this.Invoke(InvokeDelegate, VisibleControl, Enable);
+                this.Invoke(InvokeDelegate, EnableControl, Enable);
             }
             else
             {
-                VisibleControl.Enabled = Enable;
+                EnableControl.Enabled = Enable;
             }
         }
-        public void SetStartBtnEnable(Control VisibleControl, bool Enable)
+        public void SetStartBtnEnable(Control EnableControl, bool Enable)
         {
-            if (VisibleControl.InvokeRequired)
+            if (EnableControl.InvokeRequired)
             {
                 SetEnable InvokeDelegate = SetControlEnable;
-                this.Invoke(InvokeDelegate, VisibleControl, Enable);
+                this.Invoke(InvokeDelegate, EnableControl, Enable);
             }
             else
             {
-                VisibleControl.Enabled = Enable;
+                EnableControl.Enabled = Enable;
             }
         }
-        public void SetCheckBtnEnable(Control VisibleControl, bool Enable)
+        public void SetCheckBtnEnable(Control EnableControl, bool Enable)
         {
-            if (VisibleControl.InvokeRequired)
+            if (EnableControl.InvokeRequired)
             {
                 SetEnable InvokeDelegate = SetControlEnable;
-                this.Invoke(InvokeDelegate, VisibleControl, Enable);
+                this.Invoke(InvokeDelegate, EnableControl, Enable);
             }
             else
             {
-                VisibleControl.Enabled = Enable;
+                EnableControl.Enabled = Enable;
             }
         }
         private delegate void SetLabelBlock(LAUNCHER_WORK eWork, string Value);
@@ -333,9 +333,9 @@ namespace SuperRumble_Launcher
                 // The cursor delta since the last move is subtracted from the form position. For
                 // example, a cursor move from (100,100) to (110,95) shifts the form by +10 in x
                 // and -5 in y.
-                int iDragLength = MousePoint.X - CurPos.X;
-                int iDragPos = MousePoint.Y - CurPos.Y;
-                Location = new System.Drawing.Point(Left - iDragLength, Top - iDragPos);
+                int iDragX = MousePoint.X - CurPos.X;
+                int iDragY = MousePoint.Y - CurPos.Y;
+                Location = new System.Drawing.Point(Left - iDragX, Top - iDragY);
                 // The reference point advances on each move, so the deltas stay incremental and do
                 // not accumulate.
                 MousePoint = CurPos;

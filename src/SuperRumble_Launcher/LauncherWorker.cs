@@ -221,13 +221,13 @@ namespace SuperRumble_Launcher
         }
 
         /// <summary>
-        /// The launcher's own arguments after the exe path, each quoted, or Empty when there are none.
+        /// The launcher's own arguments after the exe path, each quoted, or NoArguments when there are none.
         /// </summary>
-        private string ArgumentLine(string Empty)
+        private string ArgumentLine(string NoArguments)
         {
             if (m_Args.Length <= 1)
             {
-                return Empty;
+                return NoArguments;
             }
             return string.Join(" ", m_Args.Skip(1).Select(Arg => "\"" + Arg + "\""));
         }
@@ -245,7 +245,7 @@ namespace SuperRumble_Launcher
             }
             if (CheckHash)
             {
-                string Hash = FileUtillity.DecryptMD5Hash_File(FilePath);
+                string Hash = FileUtillity.ComputeMD5Hash_File(FilePath);
                 return Hash.Length > 0 && Hash != Data.GetData(PATCH_INDEX.Patch_MD5Hash);
             }
             return int.Parse(Data.GetData(PATCH_INDEX.Patch_Version)) > LocalVersion;

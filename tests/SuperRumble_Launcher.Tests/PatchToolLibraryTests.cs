@@ -62,13 +62,13 @@ namespace SuperRumble_Launcher.Tests
         }
 
         [Fact]
-        public void DecryptFileMD5Hash_Folder_HashesSubfoldersButNotSvn()
+        public void ComputeFileMD5Hash_Folder_HashesSubfoldersButNotSvn()
         {
             Write("Client/Data/a.pak", "a");
             Write("Client/.svn/entries", "svn");
             FileUtillity Utillity = new FileUtillity();
 
-            Utillity.DecryptFileMD5Hash_Folder(Path.Combine(m_Root, "Client"));
+            Utillity.ComputeFileMD5Hash_Folder(Path.Combine(m_Root, "Client"));
 
             string[] Hashed = Utillity.GetHashData().Keys.Where(Key => Key.StartsWith(m_Root)).ToArray();
             Assert.Equal(new[] { Path.Combine(m_Root, "Client", "Data", "a.pak") }, Hashed);
