@@ -63,27 +63,11 @@ namespace SuperRumble_Launcher
         }
         public void SetStartBtnEnable(Control EnableControl, bool Enable)
         {
-            if (EnableControl.InvokeRequired)
-            {
-                SetEnable InvokeDelegate = SetControlEnable;
-                this.Invoke(InvokeDelegate, EnableControl, Enable);
-            }
-            else
-            {
-                EnableControl.Enabled = Enable;
-            }
+            SetControlEnable(EnableControl, Enable);
         }
         public void SetCheckBtnEnable(Control EnableControl, bool Enable)
         {
-            if (EnableControl.InvokeRequired)
-            {
-                SetEnable InvokeDelegate = SetControlEnable;
-                this.Invoke(InvokeDelegate, EnableControl, Enable);
-            }
-            else
-            {
-                EnableControl.Enabled = Enable;
-            }
+            SetControlEnable(EnableControl, Enable);
         }
         private delegate void SetLabelBlock(LAUNCHER_WORK eWork, string Value);
         /// <summary>
