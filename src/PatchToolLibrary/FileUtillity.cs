@@ -132,7 +132,7 @@ namespace PatchToolLibrary
 
         /// <summary>
         /// HashData is static and Add throws on a key that already exists, so hashing the same
-        /// folder twice fails. Each file is hashed twice.
+        /// folder twice fails.
         /// </summary>
         public bool ComputeFileMD5Hash_Folder(string FolderPath)
         {
@@ -147,9 +147,10 @@ namespace PatchToolLibrary
                 foreach (string file in files)
                 {
                     PatchToolLog.Send(string.Format("MD5Hash Read - {0}", file));
-                    if (ComputeMD5Hash_File(file) != string.Empty)    // 파일이 없으면 생성하지 않기 
+                    string Hash = ComputeMD5Hash_File(file);
+                    if (Hash != string.Empty)    // 파일이 없으면 생성하지 않기 
                     {
-                        HashData.Add(file, ComputeMD5Hash_File(file));
+                        HashData.Add(file, Hash);
                     }
                 }
             }
